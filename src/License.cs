@@ -82,9 +82,9 @@ using Obbera.Instrument;
 				case LicenseType.New:
 					switch( programType )
 					{
-						case ProgramType.PT330: inIn.Text = Localize.GetText( rm, "WelcomeLicense.Text" ); break;
-						case ProgramType.PTHeat: inIn.Text = Localize.GetText( rm, "WelcomeLicenseEasyheat.Text" ); break;
-						case ProgramType.PTKool: inIn.Text = Localize.GetText( rm, "WelcomeLicenseEasyKool.Text" ); break;
+						case ProgramType.EasyEmission: inIn.Text = Localize.GetText( rm, "WelcomeLicense.Text" ); break;
+						case ProgramType.EasyHeat: inIn.Text = Localize.GetText( rm, "WelcomeLicenseEasyheat.Text" ); break;
+						case ProgramType.EasyKool: inIn.Text = Localize.GetText( rm, "WelcomeLicenseEasyKool.Text" ); break;
 					}
 				break;
 				case LicenseType.Update:
@@ -188,20 +188,20 @@ using Obbera.Instrument;
                 config.IsDemo = true;
                 switch (m_programType)
                 {
-                    case ProgramType.PTHeat:
+                    case ProgramType.EasyHeat:
                         config.IsObbera350 = false;
                         config.IsObbera350_2010 = false;
                         config.IsObbera360 = false;
                         config.HasComplianceTest = false;
                      break;
-                    case ProgramType.PT330:
+                    case ProgramType.EasyEmission:
                         config.IsObbera330 = true;
                         config.IsObbera350 = false;
                         config.IsObbera350_2010 = true;
                         config.IsObbera360 = false;
                         config.HasComplianceTest = false;
                      break;
-                    case ProgramType.PTKool:
+                    case ProgramType.EasyKool:
                         config.IsObbera350_2010 = false;
                         config.IsObbera560 = true;
                      break;
@@ -220,7 +220,7 @@ using Obbera.Instrument;
 			}
             if (m_iSet == 35)
             {
-                if (m_programType == ProgramType.PTHeat)
+                if (m_programType == ProgramType.EasyHeat)
                 {
                     if (m_iVersion == 71)
                     {
@@ -251,7 +251,7 @@ using Obbera.Instrument;
                         }
                     }
                 }
-                if (m_programType == ProgramType.PTKool)
+                if (m_programType == ProgramType.EasyKool)
                 {
                     if (m_iVersion == 85)
                     {
@@ -265,7 +265,7 @@ using Obbera.Instrument;
                     }
                 }
                 //Obbera330
-                if (m_programType == ProgramType.PT330)
+                if (m_programType == ProgramType.EasyEmission)
                 {
                     if (m_iVersion == 80)       // EasyEmission 5.3
                     {

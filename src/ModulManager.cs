@@ -587,9 +587,9 @@ namespace Obbera.EasySoft
 						}
 						else
 						{
-							// The old module refused to leave. The ribbon checks selectedModul's
-							// button and then returns with the old module still active.
-							SetCheckedRibbon(selectedModul.ModulIndex);
+							// The old module refused to leave. The ribbon checks its button
+							// again and returns with the old module still active.
+							SetCheckedRibbon(modulCache.ModulIndex);
 							m_bActivating = false;
 							return;
 						}

@@ -65,13 +65,13 @@ namespace Obbera.EasySoft
 				case ProgramType.EasyEmission:
 					this.m_linkProductPage.Text = Localize.GetText(m_rm,"ProductInfo.easyEmission.Link");
 					break;
-				case ProgramType.Easyheat:
+				case ProgramType.EasyHeat:
 					this.m_linkProductPage.Text = Localize.GetText(m_rm,"ProductInfo.easyheat.Link");
 					break;
 				case ProgramType.EasyKool:
 					this.m_linkProductPage.Text = Localize.GetText(m_rm,"ProductInfo.EasyKool.Link");
 					break;
-				case ProgramType.EMon:
+				case ProgramType.EnergyMonitor:
 					this.m_linkProductPage.Text = Localize.GetText(m_rm,"ProductInfo.EMon.Link");
 					break;
 			}

@@ -49,7 +49,7 @@ namespace Obbera.EasySoft
 
 			switch(m_programType)
 			{
-				case ProgramType.EMon:
+				case ProgramType.EnergyMonitor:
 					m_strVersion = "EMONVERSION";
 					m_strUpdateLink = "UPDATELINK";
 					break;
@@ -61,7 +61,7 @@ namespace Obbera.EasySoft
 					m_strVersion = "EASYEMISSIONVERSION";
 					m_strUpdateLink = "EASYEMISSIONLINK";
 					break;
-				case ProgramType.Easyheat:
+				case ProgramType.EasyHeat:
 					m_strVersion = "EASYHEATVERSION";
 					m_strUpdateLink = "EASYHEATLINK";
 					break;
