@@ -7,6 +7,7 @@ using System.IO;
 using Obbera.Base;
 using Obbera.UI;
 using Obbera.UI.Controls;
+using Mapi = Obbera.Base.Mapi;
 
 namespace Obbera.EasySoft
 {
