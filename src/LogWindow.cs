@@ -252,9 +252,8 @@ namespace Obbera.EasySoft
 			ListViewItem lvi = new ListViewItem();
 			lvi.Text = logArgs.DateTime.ToString ("G");
 
-			// A type outside these five cases adds no type column, so the sender and text move one
-			// column left and the row has only three columns. The print, e-mail and report code
-			// reads SubItems[3] and would fail on such a row.
+			// Every type adds its type column, so each row has the four columns that the print,
+			// e-mail and report code reads.
 			switch (logArgs.Type)
 			{
 				case LogType.Error:
@@ -271,6 +270,9 @@ namespace Obbera.EasySoft
 					break;
 				case LogType.Debug:
 					lvi.SubItems.Add ("Debug");
+					break;
+				case LogType.MODUL:
+					lvi.SubItems.Add ("MODUL");
 					break;
 			}
 

@@ -613,8 +613,8 @@ namespace Obbera.EasySoft
             selectedModul.Modul.SetActualCustomer(m_strActualCustomerID, m_strActualCustomerName);
 			selectedModul.Modul.SetActualSystem(m_strActualSystemID);
 
-			// The back button is shown only with at least two history entries.
-			if (m_modulHistoryList.Count < 2)
+			// The back button is shown whenever the history holds an entry.
+			if (m_modulHistoryList.Count == 0)
 			{
 				m_mainWindow.ShowBackButton(false);
 			}
@@ -916,16 +916,16 @@ namespace Obbera.EasySoft
 			m_ultraStatusText.Text = string.Empty;
 			switch(programType)
 			{
-                case ProgramType.easyEmission:
+                case ProgramType.EasyEmission:
                     m_ultraStatusText.Value = Localize.GetText(m_rm, "Status.easyEmission.Text");
                     break;
-                case ProgramType.easyheat:
+                case ProgramType.EasyHeat:
                     m_ultraStatusText.Value = Localize.GetText(m_rm, "Status.easyheat.Text");
                     break;
                 case ProgramType.EasyKool:
                     m_ultraStatusText.Value = Localize.GetText(m_rm, "Status.EasyKool.Text");
                     break;
-                case ProgramType.EMon:
+                case ProgramType.EnergyMonitor:
                     m_ultraStatusText.Value = Localize.GetText(m_rm, "Status.EMon.Text");
                     break;
 			}
