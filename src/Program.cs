@@ -17,8 +17,8 @@ namespace Obbera.EasySoft
 	/// </summary>
 	internal static class Program
 	{
-		private static ResourceManager m_rm;
-		private static EasysoftMain m_mainWindow;
+		internal static ResourceManager m_rm;
+		internal static EasysoftMain m_mainWindow;
 
 		/// <summary>
 		/// The first argument names the program type (EasyHeat, EasyEmission, EasyKool or
