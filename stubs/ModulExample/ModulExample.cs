@@ -178,8 +178,12 @@ namespace ModulExample
 		static Bitmap Blank(int size)
 		{
 			Bitmap bitmap = new Bitmap(size, size);
+			// A white corner, which ModulManager makes transparent, around a plain square.
 			using (Graphics g = Graphics.FromImage(bitmap))
-				g.Clear(Color.SteelBlue);
+			{
+				g.Clear(Color.White);
+				g.FillRectangle(Brushes.SteelBlue, 2, 2, size - 4, size - 4);
+			}
 			return bitmap;
 		}
 
