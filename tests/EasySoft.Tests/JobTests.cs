@@ -1,4 +1,5 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -10,6 +11,7 @@ using System.Resources;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
+using Microsoft.CSharp;
 using Infragistics.Win.FormattedLinkLabel;
 using Infragistics.Win.UltraWinStatusBar;
 using Infragistics.Win.UltraWinToolbars;
@@ -81,6 +83,30 @@ namespace EasySoft.Tests
 			Assert.Equal(new[] { 10, 20 }, ribbon.Tabs.Select(t => (int)t.Groups[1].Tools.Single().Tag));
 			Assert.NotNull(Find<Button>(main, b => b.Text == "Customer example"));
 			Assert.Null(Find<Button>(main, b => b.Text == "\u25BE"));
+		});
+
+		[Fact]
+		public void TabsSkipIndexOneAndReportASecondModulOfAnIndex() => Ui(() =>
+		{
+			string folder = Path.GetDirectoryName(typeof(Program).Assembly.Location);
+			string dll = Path.Combine(folder, "ModulTestIndexes.dll");
+			string[] references = { "ModulExample.dll", "Obbera.dll", "Infragistics.dll" };
+			CompilerParameters options = new CompilerParameters(references.Select(r => Path.Combine(folder, r)).Concat(new[] { "System.Drawing.dll", "System.Windows.Forms.dll" }).ToArray(), dll);
+			CompilerResults result = new CSharpCodeProvider().CompileAssemblyFromSource(options,
+				"public class First : ModulExample.MeasurementModul { public override int GetIndex() { return 1; } }\n" +
+				"public class Twin : ModulExample.CustomerModul { }");
+			Assert.Empty(result.Errors);
+			string[] message = Message();
+			try
+			{
+				EasysoftMain main = Main();
+				Assert.Equal(Text("Error1000") + Environment.NewLine + "10", message[0]);
+				Assert.Equal(new[] { 10, 20 }, Toolbars(main).Ribbon.Tabs.SelectMany(t => t.Groups).SelectMany(g => g.Tools).OfType<StateButtonTool>().Select(t => (int)t.Tag));
+			}
+			finally
+			{
+				File.Delete(dll);
+			}
 		});
 
 		[Theory]
