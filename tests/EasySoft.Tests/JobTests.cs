@@ -286,6 +286,31 @@ namespace EasySoft.Tests
 		});
 
 		[Fact]
+		public void LogEvent12345WritesFinalReportBesideTextLog() => Ui(() =>
+		{
+			string final = Path.Combine(Path.GetTempPath(), "EasysoftLogFinal.pdf");
+			File.Delete(final);
+			EasysoftMain main = Main();
+			Press(main, "Customer example");
+			Raise(main, "buttonLog", "numberLog", 12345, "textLog", "Final words");
+			Assert.Contains("Final words", Run("pdftotext", final + " -"));
+			Assert.Contains("\tFinal words", File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("temp"), "ObberaEELog.txt")));
+		});
+
+		[Fact]
+		public void LogWindowExitKeepsBoundsForTheNextOne() => Ui(() =>
+		{
+			LogWindow log = OpenLog();
+			Rectangle bounds = new Rectangle(50, 60, 700, 300);
+			log.Bounds = bounds;
+			Menu(log, "Menu.Exit.Text");
+			Press(Application.OpenForms.OfType<EasysoftMain>().Single(), Text("Menu.Log.Text"));
+			LogWindow next = Application.OpenForms.OfType<LogWindow>().Single();
+			Assert.NotSame(log, next);
+			Assert.Equal(bounds, next.Bounds);
+		});
+
+		[Fact]
 		public void LogWindowPrintsToPdfPrinter() => Ui(() =>
 		{
 			LogWindow log = OpenLog();
