@@ -103,6 +103,7 @@ namespace Infragistics.Win.UltraWinStatusBar
 						Controls.Add(control);
 					control.Visible = panel.Visible;
 					control.Bounds = PanelRect(x, panel);
+					control.Invalidate();
 				}
 				if (panel.Visible)
 					x += panel.Width + 2;
