@@ -29,6 +29,7 @@ namespace Obbera.EasySoft
 		private Database m_database;
 		private NewLog m_NewLog;
 		private int m_iLog;
+		private Timer m_logTimer;
 
 		public LogWindow(ResourceManager rm, Database db, ProgramType programType)
 		{
@@ -206,12 +207,13 @@ namespace Obbera.EasySoft
 
 			ResumeLayout();
 
-			Timer logTimer = new Timer(){Enabled = true, Interval = 1800000};
-			logTimer.Tick += new EventHandler((sender, e) => {
+			m_logTimer = new Timer(){Enabled = true, Interval = 1800000};
+			m_logTimer.Tick += new EventHandler((sender, e) => {
 				// Runs every 30 minutes (1,800,000 ms). Each tick writes the current list to a
 				// numbered PDF in the temp folder and then empties it, so a file holds only the
 				// events since the previous tick. The counter starts at 1 and goes up by one per
-				// tick, so earlier files are not overwritten while the window stays open.
+				// tick, so earlier files are not overwritten while the window stays open. Closing the
+				// window disposes the timer.
 				String strFilename = Path.GetTempPath() + @"\EasysoftLog" + m_iLog.ToString() + ".pdf";
 				MakeReport().Publish(strFilename, Infragistics.Documents.Reports.Report.FileFormat.PDF);
 				m_iLog++;
@@ -239,9 +241,18 @@ namespace Obbera.EasySoft
 			}
 			
 			// Events may come from any thread, so the row is added on the list view's UI thread
-			// through Invoke. After closing, the list view is no longer updated.
+			// through Invoke. After closing, the list view is no longer updated; a row whose Invoke
+			// meets the window closing on its UI thread is dropped.
 			if(!bClosed)
-				listView.Invoke(m_NewLog, new object[]{logArgs});
+			{
+				try
+				{
+					listView.Invoke(m_NewLog, new object[]{logArgs});
+				}
+				catch (InvalidOperationException)
+				{
+				}
+			}
 		}
 		/// <summary>
 		/// Runs on the UI thread. It adds one row whose columns are time, type, sender with number,
@@ -443,10 +454,11 @@ namespace Obbera.EasySoft
 		{
 			// The window bounds are saved on closing, and the constructor restores them at the
 			// next start. Setting the flag stops further rows from being invoked onto the list
-			// view.
+			// view, and the report timer ends with the window.
 			Config config = new Config(m_database);
 			config.LogWindowBounds = Bounds;
 			bClosed = true;
+			m_logTimer.Dispose();
 		}
 		/// <summary>
 		/// Builds a landscape A4 report with a title and then one horizontal row per list entry. In

@@ -379,7 +379,7 @@ namespace Obbera.EasySoft
 						alButton.InstanceProps.AppearancesLarge.Appearance = appLargeImage;
 					}
 
-					Bitmap smallbm = foundTool.GetBitmap();
+					Bitmap smallbm = foundTool.GetSmallBitmap();
 					if (smallbm != null)
 					{
 						smallbm.MakeTransparent(smallbm.GetPixel(0,0));

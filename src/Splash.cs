@@ -45,7 +45,7 @@ namespace Obbera.EasySoft
 			// Shows a full bar for the one-second pause before the timer disposes the form.
 			this.m_splashControl.Progress = 100;
 			
-			// The timer is not stopped or disposed here; the first tick disposes the form.
+			// The first tick disposes the timer and the form.
 			Timer timer = new Timer();
 			timer.Interval = 1000;
 			timer.Enabled = true;
@@ -96,6 +96,7 @@ namespace Obbera.EasySoft
 
 		private void OnTimer(object sender, System.EventArgs e)
 		{
+			((Timer)sender).Dispose();
 			Dispose();
 		}
 

@@ -298,12 +298,13 @@ namespace EasySoft.Tests
 		});
 
 		[Fact]
-		public void LogWindowExitKeepsBoundsForTheNextOne() => Ui(() =>
+		public void LogWindowExitEndsItsReportTimerAndKeepsBoundsForTheNextOne() => Ui(() =>
 		{
 			LogWindow log = OpenLog();
 			Rectangle bounds = new Rectangle(50, 60, 700, 300);
 			log.Bounds = bounds;
 			Menu(log, "Menu.Exit.Text");
+			Assert.False(((System.Windows.Forms.Timer)typeof(LogWindow).GetField("m_logTimer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(log)).Enabled);
 			Press(Application.OpenForms.OfType<EasysoftMain>().Single(), Text("Menu.Log.Text"));
 			LogWindow next = Application.OpenForms.OfType<LogWindow>().Single();
 			Assert.NotSame(log, next);
